@@ -45,7 +45,6 @@ internal class Kabel__mehrfach_V2020
 			else
 			{
 				// the template file doesn't exist, there is nothing we can do 
-				return;
 			}
 		}
 
