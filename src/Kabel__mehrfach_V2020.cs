@@ -77,13 +77,12 @@ internal class Kabel__mehrfach_V2020
 	
 	static void InitializeMethods(string dllFile)
 	{
-		// Any load, type lookup or construction failure is swallowed, leaving the fields null;
-		// later calls then fail with a NullReferenceException instead of at startup.
+		// Any load, type lookup or construction failure throws out of the static constructor,
+		// so every later use of this class raises TypeInitializationException.
 		try
 		{
 			Assembly assemb = System.Reflection.Assembly.LoadFrom(dllFile);
-			// The second argument makes GetType throw when the type is absent, which the catch
-			// turns into silent failure.
+			// The second argument makes GetType throw when the type is absent.
 			System.Type type = assemb.GetType("Autodesk.SubassemblyComposer.CivilRuntime.Kabel__mehrfach_V2020", true);
 			_DrawMethod = type.GetMethod("Draw");
 			_GetLogicalNamesMethod = type.GetMethod("GetLogicalNames");
@@ -91,8 +90,9 @@ internal class Kabel__mehrfach_V2020
 			_GetOutputParametersMethod = type.GetMethod("GetOutputParameters");
 			_subassemblyProxy = Activator.CreateInstance(type);
 		}
-		catch (Exception)
+		catch (Exception e)
 		{
+			throw new ApplicationException("Failed to load the proxy assembly!", e);
 		}
 	}
 	
