@@ -57,10 +57,7 @@ internal class Kabel__mehrfach_V2020
 			ProxyString = ProxyString.Replace("%XamlFileName_Proxy%", "6acb9fd989ab4226904b7f2d0c8f1143");
 			ProxyString = ProxyString.Replace("%Version_Proxy%", "13.0.613.0");
 			
-			string assemblyReference1 = @"System.Windows.Forms.dll";
-			string assemblyReference2 = @"Microsoft.CSharp.dll";
-			string assemblyReference3 = @"System.dll";
-			string[] assembliesReferenced = new string[] {assemblyReference1, assemblyReference2, assemblyReference3};
+			string[] assembliesReferenced = new string[] {@"System.Windows.Forms.dll", @"Microsoft.CSharp.dll", @"System.dll"};
 			
 			// delete the DLL file if it exist
 			if (File.Exists(proxyDllFile))
